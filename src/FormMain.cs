@@ -15,7 +15,7 @@ using Microsoft.WindowsMobile.Telephony;
 using Microsoft.WindowsMobile.PocketOutlook;
 using StedySoft.SenseSDK;
 using StedySoft.SenseSDK.DrawingCE;
-using StedySoft.SenseSDK.DrawingCE.SenseAPIs;
+using static StedySoft.SenseSDK.DrawingCE.SenseAPIs;
 
 
 namespace Norronex_App
@@ -36,7 +36,7 @@ namespace Norronex_App
 		private static float dpiCache = -1;
 		private static object lockvar = "";
 
-		public static string startupPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+		public static string startupPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		
 		private enum ChildPanel
 		{

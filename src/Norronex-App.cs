@@ -14,7 +14,7 @@ namespace Norronex_App
 {
     internal class Txt
     {
-        private static string startupPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+        private static string startupPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
         private static string sprachdatei = startupPath + @"\lang\language.ini";
         private static int verfügbar = -1;
 
