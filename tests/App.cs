@@ -19,9 +19,13 @@ public static class App
     public static readonly string Folder = Path.GetDirectoryName(typeof(FormMain).Assembly.Location);
     public static readonly string LanguageFile = Path.Combine(Folder, "lang", "language.ini");
 
+    // With language null, lang/language.ini is missing, as on the first start.
     public static FormMain Start(string language = "deutsch")
     {
-        File.Copy(Path.Combine(Folder, "lang", "language." + language + ".ini"), LanguageFile, true);
+        if (language == null)
+            File.Delete(LanguageFile);
+        else
+            File.Copy(Path.Combine(Folder, "lang", "language." + language + ".ini"), LanguageFile, true);
         FormMain form = new FormMain();
         form.Show();
         Application.DoEvents();
@@ -42,7 +46,8 @@ public static class App
     public static string Text(Control item)
     {
         SensePanelItem panel = item as SensePanelItem;
-        return panel != null ? panel.PrimaryText + "\n" + panel.SecondaryText : item.Text;
+        SensePanelTextboxItem box = item as SensePanelTextboxItem;
+        return panel != null ? panel.PrimaryText + "\n" + panel.SecondaryText : box != null ? box.LabelText : item.Text;
     }
 
     public static string[] Texts(Form form)
@@ -82,7 +87,7 @@ public static class App
     }
 
     // Runs act; the first modal dialog that it opens is answered with a click on what shows the text answer.
-    // Returns the dialog's caption and message.
+    // Returns the dialog's caption, message and choices.
     public static string Answer(string answer, Action act)
     {
         string seen = null;
@@ -93,7 +98,7 @@ public static class App
                 return;
             timer.Stop();
             FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-            seen = dialog.Text + "\n" + (message != null ? message.GetValue(dialog) : "");
+            seen = string.Join("\n", new[] { dialog.Text, message != null ? (string)message.GetValue(dialog) : "" }.Concat(Descendants(dialog).Select(c => c.Text)));
             Click(Descendants(dialog).First(c => c.Text.Replace("&", "") == answer));
         };
         timer.Start();
