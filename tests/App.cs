@@ -86,6 +86,13 @@ public static class App
         Click(form, "Suchen");
     }
 
+    // Searches and opens the entry's details.
+    public static void Open(Form form, string werWas, string entry)
+    {
+        Search(form, werWas, "");
+        Click(form, entry);
+    }
+
     // Runs act; the first modal dialog that it opens is answered with a click on what shows the text answer.
     // Returns the dialog's caption, message and choices.
     public static string Answer(string answer, Action act)

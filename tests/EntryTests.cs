@@ -15,17 +15,11 @@ public class EntryTests
         this.service = service;
     }
 
-    static void Open(Form form, string werWas, string entry)
-    {
-        App.Search(form, werWas, "");
-        App.Click(form, entry);
-    }
-
     [Fact]
     public void DetailsShowEachKindOfEntry()
     {
         using (var form = App.Start()) {
-            Open(form, "muster", "Muster, Hans");
+            App.Open(form, "muster", "Muster, Hans");
             Assert.Equal(new[] {
                 "Telefonbuch Eintrag:",
                 "Muster, Hans (-Meier)\nBahnhofstrasse 12\n8001 Zürich ZH\n\nPostfach 123\n8021 Zürich\n\n" +
@@ -35,13 +29,13 @@ public class EntryTests
                 App.Texts(form));
 
             App.Bar(form, "Neue Suche");
-            Open(form, "beispiel", "Beispiel AG");
+            App.Open(form, "beispiel", "Beispiel AG");
             Assert.Equal("Beispiel AG\nKundendienst\nMarktgasse 5\nPostfach\n3011 Bern BE\n\nTel: 0800 123 456 *\n" +
                 "Web: ftp://beispiel.example\n\nOrganisation: Versicherung\nRubrik: Versicherungen\n\nCopyright: Stand-in data\n",
                 App.Texts(form)[1]);
 
             App.Bar(form, "Neue Suche");
-            Open(form, "alpenblick", "Stiftung Alpenblick");
+            App.Open(form, "alpenblick", "Stiftung Alpenblick");
             Assert.DoesNotContain("Karte", App.Texts(form));
             form.Close();
         }
@@ -51,7 +45,7 @@ public class EntryTests
     public void MapLoadsAndReloadsOnANewZoomStep()
     {
         using (var form = App.Start()) {
-            Open(form, "muster", "Muster, Hans");
+            App.Open(form, "muster", "Muster, Hans");
             App.Click(form, "In der Karte anzeigen");
             SenseListControl list = App.List(form);
             PictureBox map = list.Controls.OfType<PictureBox>().Single();
@@ -82,7 +76,7 @@ public class EntryTests
     public void ZurückAndNeueSucheGoUpALevel()
     {
         using (var form = App.Start()) {
-            Open(form, "muster", "Muster, Hans");
+            App.Open(form, "muster", "Muster, Hans");
             string[] details = App.Texts(form);
             App.Click(form, "In der Karte anzeigen");
             SenseListControl list = App.List(form);
