@@ -37,7 +37,7 @@ public static class App
         return form.Controls.OfType<SenseListControl>().Single();
     }
 
-    // The items that the list shows, top-down, as text.
+    // The items that the list shows, top-down.
     public static List<Control> Shown(Form form)
     {
         return List(form).Controls.OfType<SenseListItem>().OrderBy(c => c.Top).Cast<Control>().ToList();
