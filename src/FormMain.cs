@@ -668,11 +668,11 @@ namespace Norronex_App
 					HttpWebRequest WebRq=(HttpWebRequest)WebRequest.Create(url);
 					WebRq.Timeout = 10000;
 					WebRq.UserAgent = FormMain.userAgent;
-					HttpWebResponse WebRes=(HttpWebResponse)WebRq.GetResponse();
-					Stream ResponseStream=WebRes.GetResponseStream();
-					this.kartenBildCache = new Bitmap(ResponseStream);
-					ResponseStream.Close();
-					WebRes.Close();
+					using (HttpWebResponse WebRes=(HttpWebResponse)WebRq.GetResponse()) {
+						Stream ResponseStream=WebRes.GetResponseStream();
+						this.kartenBildCache = new Bitmap(ResponseStream);
+						ResponseStream.Close();
+					}
 				} catch {
 					this.kartenBildCache = Properties.Resources.Disconnected;
 				}
@@ -695,8 +695,15 @@ namespace Norronex_App
 				warteIcon = null;
 			}
 			
-			//Kartenbild anzeigen
+			//Kartenansicht inzwischen verlassen?
+			if (this.kartePictureBox == null)
+				return;
+
+			//Kartenbild anzeigen, das frühere freigeben
+			Image altesBild = this.kartePictureBox.Image;
 			this.kartePictureBox.Image = this.kartenBildCache;
+			if (altesBild != null && altesBild != this.kartenBildCache)
+				altesBild.Dispose();
 			this.kartePictureBox.Visible = true;
 			Application.DoEvents();
 		}
@@ -799,6 +806,7 @@ namespace Norronex_App
 						mitems[i] = new SenseMenu.MenuItem(emAc.Name, emAc.Name, true, true);
 					i++;
 				}
+				outs.Dispose();
 				menu.OnClick += new SenseMenu.ClickEventHandler(this.menüEMail_OnClick);
 				menu.Show(mitems);
 			}
@@ -1027,13 +1035,14 @@ namespace Norronex_App
 				WebRq.Timeout = 10000;
 				WebRq.UserAgent = FormMain.userAgent;
 				WebRq.Headers.Add("Accept-Language", Txt.S(6, "de-ch"));
-				HttpWebResponse WebRes=(HttpWebResponse)WebRq.GetResponse();
-				Stream ResponseStream=WebRes.GetResponseStream();
-				StreamReader SReader=new StreamReader(ResponseStream, Encoding.Default);
-				String txtHtml=SReader.ReadToEnd();
-				SReader.Close();
-				ResponseStream.Close();
-				WebRes.Close();
+				String txtHtml;
+				using (HttpWebResponse WebRes=(HttpWebResponse)WebRq.GetResponse()) {
+					Stream ResponseStream=WebRes.GetResponseStream();
+					StreamReader SReader=new StreamReader(ResponseStream, Encoding.Default);
+					txtHtml=SReader.ReadToEnd();
+					SReader.Close();
+					ResponseStream.Close();
+				}
 
 				txtHtml=txtHtml.Replace("xmlns=\"","dummy=\"");
 				txtHtml=txtHtml.Replace("<openSearch:","<");

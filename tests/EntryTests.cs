@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -54,12 +55,14 @@ public class EntryTests
             Assert.DoesNotContain(list.Controls.Cast<Control>(), c => c.GetType().Name == "AnimateCtl");
 
             Image zoom4 = map.Image;
+            Color zoom4Colour = ((Bitmap)zoom4).GetPixel(0, 0);
             var zoom = (SensePanelTrackbarItem)App.Item(form, "Zoom-Faktor:");
             zoom.Value = 83;
             Assert.Same(zoom4, map.Image);
             zoom.Value = 100;
             App.WaitFor(() => map.Visible && map.Image != zoom4);
-            Assert.NotEqual(((Bitmap)zoom4).GetPixel(0, 0), ((Bitmap)map.Image).GetPixel(0, 0));
+            Assert.NotEqual(zoom4Colour, ((Bitmap)map.Image).GetPixel(0, 0));
+            Assert.Throws<ArgumentException>(() => zoom4.Width);
 
             service.Down();
             try {

@@ -11,8 +11,13 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         public string Name { get; set; }
     }
 
-    public class OutlookSession
+    public class OutlookSession : IDisposable
     {
+        // The device's session holds Outlook's store; this stand-in holds nothing to release.
+        public void Dispose()
+        {
+        }
+
         public List<EmailAccount> EmailAccounts
         {
             get
