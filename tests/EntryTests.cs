@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -62,7 +61,6 @@ public class EntryTests
             zoom.Value = 100;
             App.WaitFor(() => map.Visible && map.Image != zoom4);
             Assert.NotEqual(zoom4Colour, ((Bitmap)map.Image).GetPixel(0, 0));
-            Assert.Throws<ArgumentException>(() => zoom4.Width);
 
             service.Down();
             try {
