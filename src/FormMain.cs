@@ -199,7 +199,7 @@ namespace Norronex_App
 			this.textboxWerWas = new SensePanelTextboxItem();
 			this.textboxWerWas.LabelWidth = 100;
 			this.textboxWerWas.LabelText = Txt.S(2, "Wer/Was:");
-			this.textboxWerWas.LayoutSytle = SenseTexboxLayoutStyle.LabelEdit;
+			this.textboxWerWas.LayoutSytle = SenseTexboxLayoutStyle.Horizontal;
 			this.textboxWerWas.ShowSeparator = false;
 			this.panelInhalt.AddItem(this.textboxWerWas);
 			
@@ -207,7 +207,7 @@ namespace Norronex_App
 			this.textboxWo = new SensePanelTextboxItem();
 			this.textboxWo.LabelWidth = 100;
 			this.textboxWo.LabelText = Txt.S(3, "Wo:");
-			this.textboxWo.LayoutSytle = SenseTexboxLayoutStyle.LabelEdit;
+			this.textboxWo.LayoutSytle = SenseTexboxLayoutStyle.Horizontal;
 			this.textboxWo.ShowSeparator = false;
 			this.panelInhalt.AddItem(this.textboxWo);
 			
@@ -221,7 +221,7 @@ namespace Norronex_App
 			//	ErsterLeererPanelItem
 			SensePanelItem erstesPanelItem = new SensePanelItem();
 			erstesPanelItem.PrimaryText = " ";
-			erstesPanelItem.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.Single;
+			erstesPanelItem.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
 			erstesPanelItem.Height = 100;
 			erstesPanelItem.SecondaryText = "Norronex App - Version 1.1\nby: http://www.tallavia.net";
 			erstesPanelItem.ShowSeparator = false;
@@ -364,7 +364,7 @@ namespace Norronex_App
 				SenPanIte.ShowSeparator = true;
 				SenPanIte.PrimaryText = panel1Text;
 				SenPanIte.SecondaryText = panel2Text + "\n" + panel3Text;
-				SenPanIte.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.Single;
+				SenPanIte.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
 				SenPanIte.Height = berechneDPI(94);
 				SenPanIte.Tag = eintrag;
 				this.panelInhalt.AddItem(SenPanIte);
@@ -429,7 +429,7 @@ namespace Norronex_App
 				eintragPanel.PrimaryText = this.getPrimaryText(workEintrag);
 				eintragPanel.SecondaryText = this.getSecondaryText(workEintrag);
 				eintragPanel.ShowSeparator = true;
-				eintragPanel.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.Single;
+				eintragPanel.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
 				eintragPanel.Height = berechneDPI(45 + labelhöhe * 23);
 				eintragPanel.ButtonAnimation = false;
 				this.workItem.Children.Add(eintragPanel);

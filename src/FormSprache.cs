@@ -83,7 +83,7 @@ namespace Norronex_App
 
             SensePanelItem listSprachenInfo = new SensePanelItem();
             listSprachenInfo.PrimaryText = " ";
-            listSprachenInfo.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.Single;
+            listSprachenInfo.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
             listSprachenInfo.Height = 100;
             listSprachenInfo.SecondaryText = "Norronex App - Version 1.1\nby: http://www.appmaker.example";
             listSprachenInfo.ShowSeparator = false;

@@ -46,7 +46,7 @@ namespace StedySoft.SenseSDK.DrawingCE
         {
             public enum PanelTextLineHeight
             {
-                Single
+                SingleLine
             }
         }
 

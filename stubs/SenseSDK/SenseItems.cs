@@ -10,7 +10,7 @@ namespace StedySoft.SenseSDK
 {
     public enum SenseTexboxLayoutStyle
     {
-        LabelEdit
+        Horizontal
     }
 
     public abstract class SenseListItem : Control, SenseListControl.ISenseListItem
