@@ -185,12 +185,12 @@ namespace Norronex_App
 			this.panelInhalt.BeginUpdate();
 
 			//	buttonBeenden
-			SenseButtonControl buttonBeenden2 = new SenseButtonControl();
-			buttonBeenden2.Location = PointDPI(260, 0);
-			buttonBeenden2.Size = SizeDPI(200, 50);
-			buttonBeenden2.Text = Txt.S(5, "Beenden");
-			buttonBeenden2.Click += new EventHandler(this.buttonBeenden_Click);
-			this.menüleiste.Controls.Add(buttonBeenden2);
+			SenseButtonControl buttonBeenden = new SenseButtonControl();
+			buttonBeenden.Location = PointDPI(260, 0);
+			buttonBeenden.Size = SizeDPI(200, 50);
+			buttonBeenden.Text = Txt.S(5, "Beenden");
+			buttonBeenden.Click += new EventHandler(this.buttonBeenden_Click);
+			this.menüleiste.Controls.Add(buttonBeenden);
 
 			//	Divider00
 			this.panelInhalt.AddItem(new SensePanelDividerItem("Divider00", Txt.S(1, "Telefonbuch Suche:")));
@@ -358,16 +358,16 @@ namespace Norronex_App
 				String panel3Text = eintrag.plz + " " + eintrag.ort + " " + eintrag.kanton;
 
 				//	Panel erstellen
-				SensePanelMoreItem SenPanIte = new SensePanelMoreItem(eintrag.id);
+				SensePanelMoreItem eintragItem = new SensePanelMoreItem(eintrag.id);
 
-				SenPanIte.ButtonAnimation = true;
-				SenPanIte.ShowSeparator = true;
-				SenPanIte.PrimaryText = panel1Text;
-				SenPanIte.SecondaryText = panel2Text + "\n" + panel3Text;
-				SenPanIte.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
-				SenPanIte.Height = berechneDPI(94);
-				SenPanIte.Tag = eintrag;
-				this.panelInhalt.AddItem(SenPanIte);
+				eintragItem.ButtonAnimation = true;
+				eintragItem.ShowSeparator = true;
+				eintragItem.PrimaryText = panel1Text;
+				eintragItem.SecondaryText = panel2Text + "\n" + panel3Text;
+				eintragItem.PrimaryTextLineHeight = SenseAPIs.SenseFont.PanelTextLineHeight.SingleLine;
+				eintragItem.Height = berechneDPI(94);
+				eintragItem.Tag = eintrag;
+				this.panelInhalt.AddItem(eintragItem);
 			}
 
 			/* panelInhalt neuzeichnen */
@@ -643,11 +643,11 @@ namespace Norronex_App
 			
 			//Animation einschalten
 			if (this.warteIcon == null) {
-				int warteliconleft = this.kartePictureBox.Left + (this.kartePictureBox.Width - 32) / 2;
-				int warteiocontop = this.kartePictureBox.Top + (this.kartePictureBox.Height - 32) / 2;
+				int warteIconLeft = this.kartePictureBox.Left + (this.kartePictureBox.Width - 32) / 2;
+				int warteIconTop = this.kartePictureBox.Top + (this.kartePictureBox.Height - 32) / 2;
 				this.warteIcon = new AnimateCtl();
 				this.warteIcon.Size = new Size(32, 32);
-				this.warteIcon.Location = new System.Drawing.Point(warteliconleft, warteiocontop);
+				this.warteIcon.Location = new System.Drawing.Point(warteIconLeft, warteIconTop);
 				this.warteIcon.BackColor = SenseColors.List_Background;
 				this.panelInhalt.Controls.Add(this.warteIcon);
 				this.warteIcon.StartAnimation(Properties.Resources.Load, 32, 100);

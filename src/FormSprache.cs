@@ -97,13 +97,12 @@ namespace Norronex_App
             // Only the three language buttons attach this handler, and each sets a string Tag that
             // matches a file name part.
             String sprache = (sender as SensePanelButtonItem).Tag as String;
-            // Despite the name, this is the copy source, e.g. Tag "francais" gives startupPath +
-            // "\lang\language.francais.ini".
-            String destFile = FormMain.startupPath + "\\lang\\language." + sprache + ".ini";
+            // The copy source, e.g. Tag "francais" gives startupPath + "\lang\language.francais.ini".
+            String quellDatei = FormMain.startupPath + "\\lang\\language." + sprache + ".ini";
             try
             {
                 // Overwrite is on, so the chosen file always replaces the one at Txt.SprachDatei.
-                File.Copy(destFile, Txt.SprachDatei, true);
+                File.Copy(quellDatei, Txt.SprachDatei, true);
             }
             catch { }
 
