@@ -491,7 +491,7 @@ namespace Norronex_App
 				this.panelInhalt.MinimumMovement = 9999;
 
 				//Kartebild neu laden
-				int maxkartenbild = this.panelInhalt.Width - berechneDPI(defaultZoomFaktor);
+				int maxkartenbild = this.panelInhalt.Width - berechneDPI(80);
 				int maxkartenbildheight = this.panelInhalt.Height - berechneDPI(224);
 				if (maxkartenbildheight > 400) maxkartenbildheight = 400;
 				this.kartePictureBox = new PictureBox();
@@ -604,10 +604,9 @@ namespace Norronex_App
 		
 		private void zoomTrackbarItem_OnValueChanged(object Sender, int Value)
 		{
-			//zoomfaktor: 80 --> 10
-			double d = 0.06 * Value;
-			int zahl = (int)d;
-			//zoomfaktor: 10 --> 512, 128, 32, 8, 4, 2, 1
+			//Trackbar: 0..100 --> 0..6
+			int zahl = (int)(0.06 * Value);
+			//zoomfaktor: 0..6 --> 512, 128, 32, 8, 4, 2, 1
 			int altzoomfaktor = this.zoomfaktor;
 			switch (zahl) {
 				case 0:	this.zoomfaktor = 512;
@@ -1028,7 +1027,7 @@ namespace Norronex_App
 		
 		private String getHTTPrequest(String werWas, String wo)
 		{
-			String url = "http://tel.norronex/api/?was="+Uri.EscapeDataString(werWas)+"&wo="+Uri.EscapeDataString(wo)+"&maxnum=200&key="+FormMain.searchKey;
+			String url = "http://tel.norronex/api/?was="+Uri.EscapeDataString(werWas)+"&wo="+Uri.EscapeDataString(wo)+"&maxnum="+FormMain.maxnum+"&key="+FormMain.searchKey;
 			String result;
 			try {
 				HttpWebRequest WebRq=(HttpWebRequest)WebRequest.Create(url);
