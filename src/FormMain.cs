@@ -250,10 +250,8 @@ namespace Norronex_App
 			/* Suchfelder einlesen */
 			String werWas = this.textboxWerWas.Text;
 			String wo = this.textboxWo.Text;
-			String txt;
 			if (werWas == "" && wo == "") {
-				txt = Txt.S(8, "Bitte eine Suchanfrage eingeben.");
-				SenseMessageBox.Show(txt, Txt.S(7, "Hinweis"), SenseMessageBoxButtons.OK);
+				SenseMessageBox.Show(Txt.S(8, "Bitte eine Suchanfrage eingeben."), Txt.S(7, "Hinweis"), SenseMessageBoxButtons.OK);
 				return;
 			}
 			
@@ -548,8 +546,7 @@ namespace Norronex_App
 				this.workItem.Children.Add(new SensePanelDividerItem("Divider03", Txt.S(50, "Kontakt:")));
 				
 				//Panels und Buttons anzeigen
-				String textSecondaryText;
-				textSecondaryText = Txt.S(51, "Eintrag in die Zwischenablage kopieren");
+				String textSecondaryText = Txt.S(51, "Eintrag in die Zwischenablage kopieren");
 				this.neuerAktionButton(textSecondaryText, AktionTyp.zwischenablage);
 				
 				if (workEintrag.telefon != "") {
@@ -1045,14 +1042,12 @@ namespace Norronex_App
 
 				txtHtml=txtHtml.Replace("xmlns=\"","dummy=\"");
 				txtHtml=txtHtml.Replace("<openSearch:","<");
-				txtHtml=txtHtml.Replace("<openSearch:","<");
 				txtHtml=txtHtml.Replace("</openSearch:","</");
 				txtHtml=txtHtml.Replace("<tel:","<");
 				txtHtml=txtHtml.Replace("</tel:","</");
 				result = txtHtml;
 			} catch {
-				String txt = Txt.S(15, "Es konnte keine Verbindung mit dem Internet hergestellt werden.");
-				SenseMessageBox.Show(txt, Txt.S(14, "Fehler"), SenseMessageBoxButtons.OK);
+				SenseMessageBox.Show(Txt.S(15, "Es konnte keine Verbindung mit dem Internet hergestellt werden."), Txt.S(14, "Fehler"), SenseMessageBoxButtons.OK);
 				result = "";
 			}
 			

@@ -49,8 +49,7 @@ namespace Norronex_App
                 }
                 // The first pass only finds the highest number, so the array can be sized: keys
                 // 0..12 give 13 slots.
-                int size = verfügbar + 1;
-                texte = new String[size];
+                texte = new String[verfügbar + 1];
                 foreach (string s in text.Split('\n'))
                 {
                     if (s.Length > 2 && s.Substring(0, 1) != ";")
